@@ -186,6 +186,7 @@ public class LevelTests
     {
         Play.Level();
         Play.Mouse(500, true);
+        Program.Wait(Program.FrameTime);
         Play.Mouse(700);
         Program.Wait(1);
         Transform player = Play.Player.transform, camera = Play.Camera.transform;
