@@ -19,7 +19,6 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point { get; internal set; }
-        public Vector3 normal { get; internal set; }
     }
 
     public class Collision
@@ -33,7 +32,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public float distance { get; internal set; }
-        public Vector3 point { get; internal set; }
         public Transform transform { get; internal set; }
     }
 
@@ -76,8 +74,7 @@ namespace UnityEngine
 
         static void Touch(SphereCollider self, SphereCollider other, Vector3 point, Vector3 relative)
         {
-            ContactPoint contact = new ContactPoint { point = point, normal = (self.transform.position - other.transform.position).normalized };
-            Collision collision = new Collision { gameObject = other.gameObject, relativeVelocity = relative, contacts = new[] { contact } };
+            Collision collision = new Collision { gameObject = other.gameObject, relativeVelocity = relative, contacts = new[] { new ContactPoint { point = point } } };
             Engine.Send(self.gameObject.components.OfType<MonoBehaviour>(), "OnCollisionEnter", collision);
         }
 
@@ -98,7 +95,7 @@ namespace UnityEngine
                 float distance = along - MathF.Sqrt(radius * radius - aside);
                 if (hitInfo.transform == null || distance < hitInfo.distance)
                 {
-                    hitInfo = new RaycastHit { distance = distance, point = origin + ray * distance, transform = sphere.transform };
+                    hitInfo = new RaycastHit { distance = distance, transform = sphere.transform };
                 }
             }
             return hitInfo.transform != null;
