@@ -12,8 +12,10 @@ public class LevelTests
     public void FirstPressStartsTrafficOnEverySpawnPointOnce()
     {
         Play.Level();
+        // The press falls in a frame without a physics step.
         Play.Mouse(500, true);
-        Program.Wait(Program.FrameTime);
+        Engine.Frame(Program.FrameTime / 2);
+        Engine.Frame(Program.FrameTime / 2);
         Assert.Equal(2, Play.Cars.Count);
         Play.Mouse(500, false);
         Program.Wait(Program.FrameTime);
@@ -34,6 +36,13 @@ public class LevelTests
         Play.Mouse(200);
         Program.Wait(2);
         Assert.True(Play.Player.transform.forward.x < -0.2f);
+        // A release in a frame without a physics step ends the steering.
+        Play.Mouse(200, false);
+        Engine.Frame(Program.FrameTime / 2);
+        Engine.Frame(Program.FrameTime / 2);
+        Vector3 heading = Play.Player.transform.forward;
+        Program.Wait(1);
+        Assert.Equal(heading, Play.Player.transform.forward);
     }
 
     [Fact]

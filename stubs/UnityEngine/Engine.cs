@@ -25,7 +25,7 @@ namespace UnityEngine
         internal static readonly List<GameObject> scene = new List<GameObject>();
         internal static readonly List<Routine> routines = new List<Routine>();
         internal static readonly List<(Object obj, double time)> destroys = new List<(Object obj, double time)>();
-        internal static double now;
+        internal static double now, physicsTime;
         internal static int activeScene = -1, pendingScene = -1;
         static int frame;
 
@@ -78,8 +78,13 @@ namespace UnityEngine
                 behaviour.started = true;
                 Method(behaviour.GetType(), "Start")?.Invoke(behaviour, null);
             }
-            Send(Behaviours(), "FixedUpdate");
-            Physics.Step(deltaTime);
+            // Physics runs in fixed steps: none, one or more in a frame, as the frame time adds up.
+            for (Time.deltaTime = Time.fixedDeltaTime; physicsTime + Time.fixedDeltaTime <= now + 1e-6; physicsTime += Time.fixedDeltaTime)
+            {
+                Send(Behaviours(), "FixedUpdate");
+                Physics.Step(Time.fixedDeltaTime);
+            }
+            Time.deltaTime = deltaTime;
             Send(Behaviours(), "Update");
             foreach (Routine routine in routines.ToList())
             {

@@ -96,6 +96,7 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
+        internal const float fixedDeltaTime = 0.02f;
     }
 
     public static class Screen

@@ -120,12 +120,10 @@ namespace UnityStandardAssets.Vehicles.Car
         private float firstPressPos;
         private bool started;
 
-        // Fixed update is called in sync with physics
-        private void FixedUpdate()
+        // Button-down and button-up last a single frame, so they are read every frame
+        private void Update()
         {
 
-            // FixedUpdate can miss single-frame button-down and button-up events when no physics
-            // step runs in that frame.
             if (Input.GetMouseButtonDown(0))
             {
                 firstPressPos = Input.mousePosition.x;           
@@ -142,6 +140,11 @@ namespace UnityStandardAssets.Vehicles.Car
             {
                 firstPress = false;
             }
+        }
+
+        // Fixed update is called in sync with physics
+        private void FixedUpdate()
+        {
             if (firstPress)
             {
                 // Drag as a fraction of screen width. Doubled below, a drag of half the screen
