@@ -79,10 +79,12 @@ namespace UnityEngine
                 Method(behaviour.GetType(), "Start")?.Invoke(behaviour, null);
             }
             // Physics runs in fixed steps: none, one or more in a frame, as the frame time adds up.
-            for (Time.deltaTime = Time.fixedDeltaTime; physicsTime + Time.fixedDeltaTime <= now + 1e-6; physicsTime += Time.fixedDeltaTime)
+            Time.deltaTime = Time.fixedDeltaTime;
+            while (physicsTime + Time.fixedDeltaTime <= now + 1e-6)
             {
                 Send(Behaviours(), "FixedUpdate");
                 Physics.Step(Time.fixedDeltaTime);
+                physicsTime += Time.fixedDeltaTime;
             }
             Time.deltaTime = deltaTime;
             Send(Behaviours(), "Update");
