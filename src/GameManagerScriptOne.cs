@@ -284,7 +284,7 @@ public class GameManagerScriptOne : MonoBehaviour
     {
         float amount = 0;
 
-        var scoreText = viewPanelUI.transform.Find("ScoreText").GetComponent<UnityEngine.UI.Text>();
+        var scoreText = viewPanelUI.transform.Find("ScoreText").GetComponent<Text>();
         // Keeps running after catching up while bounties may still be added.
         while (amount < Score || scoreCounterIsRunning)
         {

@@ -85,7 +85,7 @@ namespace UnityStandardAssets.Vehicles.Car
             }
 
             Transform body = carpartHolder.transform.Find("SkyCarBody");
-            Vector3 scale = new Vector3(body.localScale.x, body.localScale.y, body.localScale.z);
+            Vector3 scale = body.localScale;
             // Scales by the body's local scale only, so a body at scale 2 on every axis reports 8
             // times the mesh volume.
             volume = volume * scale.x * scale.y * scale.z;

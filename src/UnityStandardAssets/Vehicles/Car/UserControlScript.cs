@@ -90,7 +90,7 @@ namespace UnityStandardAssets.Vehicles.Car
             }
 
             Transform body = carpartHolder.transform.Find("SkyCarBody");
-            Vector3 scale = new Vector3(body.localScale.x, body.localScale.y, body.localScale.z);
+            Vector3 scale = body.localScale;
             volume = volume * scale.x * scale.y * scale.z;
             return Mathf.Abs(volume);
         }
